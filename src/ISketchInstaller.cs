@@ -35,7 +35,7 @@ namespace Ias.ISketchInstallerHelper
             System.IO.File.Delete(jreZipPath);
             using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64))
             {
-                using (Microsoft.Win32.RegistryKey subKey = key.OpenSubKey(@"Software\Microsoft\Internet Explorer\ProtocolExecute", true))
+                using (Microsoft.Win32.RegistryKey subKey = key.CreateSubKey(@"Software\Microsoft\Internet Explorer\ProtocolExecute", true))
                 {
                     using (Microsoft.Win32.RegistryKey sketchkey = subKey.CreateSubKey("ixrolia-sketch"))
                     {

@@ -15,7 +15,6 @@ public class ISketchInstallerTests
     static ISketchInstallerTests()
     {
         Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-        Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Internet Explorer\ProtocolExecute");
     }
 
     public ISketchInstallerTests()
