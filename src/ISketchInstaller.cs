@@ -39,7 +39,7 @@ namespace Ias.ISketchInstallerHelper
                 {
                     using (Microsoft.Win32.RegistryKey sketchkey = subKey.CreateSubKey("ixrolia-sketch"))
                     {
-                        sketchkey.SetValue("WarnOnOpen", (uint)0, Microsoft.Win32.RegistryValueKind.DWord);
+                        sketchkey.SetValue("WarnOnOpen", 0, Microsoft.Win32.RegistryValueKind.DWord);
                     }
                 }
             }
